@@ -52,7 +52,7 @@ namespace MustEatBrains
 					new EntityBrush()
 					{
 						Label = "Ally",
-						Texture = Game.GameContent.GetFlipbook(AnimationId.OldMan, AnimationState.Idle, Direction.Down).Frames[0],
+						Texture = Game.GameContent.GetFlipbook(AnimationId.OldMan, AnimationState.Idle, Direction.Right).Frames[0],
 						Color = new Color(200, 200, 255),
 						Entities = new List<EntityDescription>()
 						{

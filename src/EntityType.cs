@@ -14,6 +14,7 @@ namespace MustEatBrains
         Waypoint,
         DamageField,
         GameRulesObjective,
-        Roof
+        Roof,
+        Obstacle
     }
 }

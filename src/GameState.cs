@@ -16,6 +16,7 @@ namespace MustEatBrains
         GameOver,
         GameOverScores,
         FlipbookViewer,
-        Settings
+        Settings,
+        Resume
     }
 }

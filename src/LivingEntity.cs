@@ -301,7 +301,7 @@ namespace MustEatBrains
 				return false;
 			}
 
-			this.AnimationState = weapon.Melee ? AnimationState.Attack : AnimationState.Shoot;
+			this.AnimationState = weapon.Melee ? AnimationState.Attack : AnimationState.AttackRanged;
 
 			// Two cooldowns apply: the global one, cleared in Update, blocks all weapons, and the
 			// per-weapon one is cleared when its timer fires.

@@ -95,7 +95,7 @@ namespace MustEatBrains
             temp.StartCountdown(gameTime, TracerFadeTime, false);
             temp.Name = "Tracer";
             temp.PaintOrder = PaintOrder.Effects;
-            TextureId texture = Helpers.RandomLessThan(0.5) ? TextureId.TracerA : TextureId.TracerB;
+            TextureId texture = Helpers.RandomLessThan(0.5) ? TextureId.Bullet1 : TextureId.Bullet2;
             // Line thickness is the texture height scaled to the current draw scale.
             float scale = _game.GameContent.GetTexture(texture).Texture.Height;
             scale *= _game.DrawScale;

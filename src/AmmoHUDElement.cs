@@ -1,0 +1,9 @@
+namespace MustEatBrains
+{
+    public class AmmoHUDElement : HUDElement
+    {
+        public AmmoHUDElement(ZombieGame game)
+            : base(game)
+        { }
+    }
+}

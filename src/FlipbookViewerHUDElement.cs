@@ -1,0 +1,9 @@
+namespace MustEatBrains
+{
+    public class FlipbookViewerHUDElement : HUDElement
+    {
+        public FlipbookViewerHUDElement(ZombieGame game)
+            : base(game)
+        { }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MustEatBrains
+{
+    public class GameOverHUDElement : HUDElement
+    {
+        public GameOverHUDElement(ZombieGame game)
+            : base(game)
+        { }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MustEatBrains
+{
+    public class GameRulesHUD : HUDElement
+    {
+        public GameRulesHUD(ZombieGame game)
+            : base(game)
+        { }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MustEatBrains
+{
+    public class HealthHUDElement : HUDElement
+    {
+        public HealthHUDElement(ZombieGame game)
+            : base(game)
+        { }
+    }
+}

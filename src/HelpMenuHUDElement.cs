@@ -1,0 +1,9 @@
+namespace MustEatBrains
+{
+    public class HelpMenuHUDElement : HUDElement
+    {
+        public HelpMenuHUDElement(ZombieGame game)
+            : base(game)
+        { }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MustEatBrains
+{
+    public class NewGameMenuHUDElement : HUDElement
+    {
+        public NewGameMenuHUDElement(ZombieGame game)
+            : base(game)
+        { }
+    }
+}

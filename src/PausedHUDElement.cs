@@ -1,0 +1,9 @@
+namespace MustEatBrains
+{
+    public class PausedHUDElement : HUDElement
+    {
+        public PausedHUDElement(ZombieGame game)
+            : base(game)
+        { }
+    }
+}

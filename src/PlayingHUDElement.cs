@@ -1,0 +1,9 @@
+namespace MustEatBrains
+{
+    public class PlayingHUDElement : HUDElement
+    {
+        public PlayingHUDElement(ZombieGame game)
+            : base(game)
+        { }
+    }
+}

@@ -1,0 +1,13 @@
+namespace MustEatBrains
+{
+    public static class Program
+    {
+        static void Main()
+        {
+            using (var game = new ZombieGame())
+            {
+                game.Run();
+            }
+        }
+    }
+}

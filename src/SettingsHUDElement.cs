@@ -1,0 +1,9 @@
+namespace MustEatBrains
+{
+    public class SettingsHUDElement : HUDElement
+    {
+        public SettingsHUDElement(ZombieGame game)
+            : base(game)
+        { }
+    }
+}

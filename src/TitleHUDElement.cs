@@ -1,0 +1,9 @@
+namespace MustEatBrains
+{
+    public class TitleHUDElement : HUDElement
+    {
+        public TitleHUDElement(ZombieGame game)
+            : base(game)
+        { }
+    }
+}

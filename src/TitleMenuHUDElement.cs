@@ -1,0 +1,9 @@
+namespace MustEatBrains
+{
+    public class TitleMenuHUDElement : HUDElement
+    {
+        public TitleMenuHUDElement(ZombieGame game)
+            : base(game)
+        { }
+    }
+}
