@@ -572,10 +572,10 @@ namespace MustEatBrains
             {
                 if (Position != position)
                 {
-                    // The hook runs before Position is assigned, so OnPositionChanged sees the old
+                    // The hook runs after Position is assigned, so OnPositionChanged sees the new
                     // position.
-                    this.OnPositionChanged();
                     Position = position;
+                    this.OnPositionChanged();
                 }
                 return true;
             }
@@ -584,8 +584,7 @@ namespace MustEatBrains
         }
         protected virtual void OnPositionChanged()
         {
-            // This is computed from the current box, which is still the previous position because
-            // of the ordering in MoveTo.
+            // This is computed from the box at the new position.
             OutOfBounds = Game.BoundingBox.Contains(this.BoundingBox) != ContainmentType.Contains;
         }
         protected bool OutOfBounds

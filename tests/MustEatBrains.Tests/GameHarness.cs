@@ -74,6 +74,27 @@ namespace MustEatBrains.Tests
         }
 
         /// <summary>
+        /// Starts a game of the type as the new-game menu does, and steps until it is playing.
+        /// </summary>
+        public void Play(GameType gameType)
+        {
+            Game.PlayGameType(gameType);
+            StepUntil(() => Game.GameState == GameState.Playing);
+            Step();
+        }
+
+        /// <summary>
+        /// Holds a finger down at the place for the given frames, then lifts it.
+        /// </summary>
+        public void Hold(float x, float y, int frames)
+        {
+            TouchPanel.Feed(true, new Vector2(x, y));
+            Step(frames);
+            TouchPanel.Feed(false, new Vector2(x, y));
+            Step();
+        }
+
+        /// <summary>
         /// Waits out the lock after a state change, then taps the screen at the place.
         /// </summary>
         public void Tap(float x, float y)
