@@ -67,7 +67,7 @@ namespace MustEatBrains
             RegisterHUDElement(new HighScoresHUDElement(game), GameState.Scores, GameState.GameOverScores);
 
             RegisterHUDElement(new TitleHUDElement(game), GameState.Title);
-            RegisterHUDElement(new TitleMenuHUDElement(game), GameState.TitleMenu);
+            RegisterHUDElement(new TitleMenuHUDElement(game), GameState.TitleMenu, GameState.Resume);
             RegisterHUDElement(new HelpMenuHUDElement(game), GameState.HelpMenu);
             RegisterHUDElement(new DirectionsHUDElement(game), GameState.Directions);
             RegisterHUDElement(new NewGameMenuHUDElement(game), GameState.GameTypeSelection);
