@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 
@@ -11,11 +12,15 @@ namespace MustEatBrains
 	{
 		private Map _map;
 		private Vector2 _lastScrolledPosition;
+		private TimeSpan _lastTap;
 
 		public Cursor(ZombieGame game, Map map)
 			: base(game)
 		{
 			_map = map;
+			// The cursor starts in the middle of the map. Left at the corner, outside the playable
+			// area, every move would cross its edge and the cursor could never leave.
+			ForceMoveTo(new Vector2(map.GameSize.X, map.GameSize.Y) / 2);
 
 			// The house dimensions match the ones in Maps.LoadLevelWithHouses, so the stamped
 			// house has the same shape as the houses on the predefined map.
@@ -206,8 +211,22 @@ namespace MustEatBrains
 			var direction = input.Direction;
 			Move(direction);
 
-			// create new entity
+			// A second tap within 250 ms, as for InputState's double tap, changes the brush
+			// instead: to the previous one on the left half of the screen and to the next one on
+			// the right half. The first tap has placed the old brush. Input.Attack can't tell,
+			// since with a hand-to-hand player every tap is an attack.
+			var doubleTap = input.MenuSelect && (gameTime.TotalGameTime - _lastTap).TotalMilliseconds < 250;
 			if (input.MenuSelect)
+				_lastTap = gameTime.TotalGameTime;
+			if (doubleTap)
+			{
+				if (input.ClickLocation.X < Game.ScreenSize.X / 2)
+					PreviousBrush();
+				else
+					NextBrush();
+			}
+			// create new entity
+			else if (input.MenuSelect)
 			{
 				// Every description in the brush is placed, so the house brush drops all of its
 				// walls, floor and roof in one action.
@@ -239,6 +258,8 @@ namespace MustEatBrains
 
 		public override void DrawOverlays(SpriteBatch spriteBatch, GameTime gameTime)
 		{
+			// The brush's own picture and colour fill the cursor, under its label and outline.
+			Helpers.DrawFrame(spriteBatch, CurrentBrush.Texture, Game.TransformIntoScreenSpace(BoundingRectangle), CurrentBrush.Color);
 			// The label is drawn 20 units above the cursor's position, in world space, before it
 			// is converted to screen coordinates.
 			spriteBatch.DrawString(Game.GameContent.Font, CurrentBrush.Label, Game.TransformIntoScreenSpace(Position + new Vector2(0, -20)), Styles.GetColor(StyleId.UITextShadow));

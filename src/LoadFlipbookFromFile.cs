@@ -13,7 +13,7 @@ namespace MustEatBrains
     public class LoadFlipbookFromFile
     {
         // The Windows version has no sandbox so we can use an absolute path
-        private const string AnimationPath = "D:\\Mesh\\Animate";
+        public const string AnimationPath = "D:\\Mesh\\Animate";
 
         private static ZombieGame _game;
 
