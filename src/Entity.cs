@@ -51,6 +51,9 @@ namespace MustEatBrains
             }
             _serializableState = serialized.State;
             _game = game;
+            // Whether it stands out of bounds is not saved, so it is worked out again here, or a
+            // restored entity outside them could not walk back in.
+            OutOfBounds = Game.BoundingBox.Contains(this.BoundingBox) != ContainmentType.Contains;
             CompleteConstruction();
         }
 

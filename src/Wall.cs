@@ -69,6 +69,9 @@ namespace MustEatBrains
             {
                 _serializableState = new WallSerializableState();
             }
+            // The strips are not saved; they are made again at the restored position.
+            CustomBoundingBox = new List<BoundingBox>();
+            OnPositionChanged();
         }
 
         protected override void SerializeEntity(List<AdditionalSerializableEntityState> extraState)
