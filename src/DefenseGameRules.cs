@@ -1,5 +1,12 @@
+using Microsoft.Xna.Framework;
+
 namespace MustEatBrains
 {
+    /// <summary>
+    /// Defense: the player and armed allies hold the houses while the undead walk the waypoints to
+    /// the End objective. A point for each undead the player kills; an undead reaching the
+    /// objective ends the game.
+    /// </summary>
     public class DefenseGameRules : GameRules
     {
         public DefenseGameRules(ZombieGame game)
@@ -9,5 +16,32 @@ namespace MustEatBrains
         public DefenseGameRules(ZombieGame game, SerializedGameRules serialized)
             : base(game, serialized)
         { }
+
+        protected override string Mode
+        {
+            get
+            {
+                return "DEFENSE";
+            }
+        }
+
+        public override void StartGame(GameTime gameTime)
+        {
+            base.StartGame(gameTime);
+            SetUpPlayer(Faction.Living, WeaponType.Pistol, 24, AnimationId.HatMan);
+        }
+
+        public override void OnGameRulesObjectiveTouched(GameTime gameTime, GameRulesObjective objective, LivingEntity entity)
+        {
+            if (entity.Faction == Faction.Undead)
+            {
+                Game.GameOver(gameTime);
+            }
+        }
+
+        protected override int GetPoints(LivingEntity killed)
+        {
+            return killed.Faction == Faction.Undead ? 1 : 0;
+        }
     }
 }

@@ -339,12 +339,17 @@ namespace MustEatBrains
         public virtual void Update(GameTime gameTime)
         {
             // Think runs when game time passes _nextThink, and is then rescheduled ThinkRate
-            // seconds later, measured from now rather than from the previous due time.
+            // seconds later, measured from now rather than from the previous due time, unless the
+            // think set its own time with SetThink (a fade then runs to its end).
             if (gameTime.TotalGameTime > _nextThink)
             {
+                var due = _nextThink;
                 _currentThink(gameTime);
-                var dt = TimeSpan.FromSeconds(ThinkRate);
-                _nextThink = gameTime.TotalGameTime + dt;
+                if (_nextThink == due)
+                {
+                    var dt = TimeSpan.FromSeconds(ThinkRate);
+                    _nextThink = gameTime.TotalGameTime + dt;
+                }
             }
         }
 

@@ -168,9 +168,8 @@ namespace MustEatBrains
 				this.Game.TemporaryEntityCache.CreateBlood(gameTime, this.BoundingRectangle);
 			}
 
-			// This runs again for hits on an already-dead entity, so Killed and NotifyKiller can
-			// fire more than once.
-			if (this.Health <= 0)
+			// Hits on an already-dead entity (still in its Death state) are not a second kill.
+			if (this.Health <= 0 && this.AnimationState != AnimationState.Death)
 			{
 				this.AnimationState = AnimationState.Death;
 

@@ -77,6 +77,7 @@ namespace MustEatBrains
             _removeHandler = null;
             _tempThink = null;
             _follow = null;
+            Painter = null;
             OverlayPainter = null;
             ThinkRate = 1;
             ClearFadeTimer();
