@@ -3,9 +3,9 @@ using Microsoft.Xna.Framework;
 namespace MustEatBrains
 {
     /// <summary>
-    /// Defense: the player and armed allies hold the houses while the undead walk the waypoints to
-    /// the End objective. A point for each undead the player kills; an undead reaching the
-    /// objective ends the game.
+    /// Defense: the player, fighting hand to hand, and armed allies hold the houses while the undead
+    /// walk the waypoints to the End objective. A point for each undead the player kills; an undead
+    /// reaching the objective ends the game.
     /// </summary>
     public class DefenseGameRules : GameRules
     {
@@ -28,7 +28,7 @@ namespace MustEatBrains
         public override void StartGame(GameTime gameTime)
         {
             base.StartGame(gameTime);
-            SetUpPlayer(Faction.Living, WeaponType.Pistol, 24, AnimationId.HatMan);
+            SetUpPlayer(Faction.Living, WeaponType.LivingMelee, 0, AnimationId.HatMan);
         }
 
         public override void OnGameRulesObjectiveTouched(GameTime gameTime, GameRulesObjective objective, LivingEntity entity)
