@@ -11,6 +11,7 @@ namespace MustEatBrains
     [XmlInclude(typeof(LivingEntity.LivingEntitySerializableState))]
     [XmlInclude(typeof(Player.PlayerSerializableState))]
     [XmlInclude(typeof(AIWaypoint.AIWaypointSerializableState))]
+    [XmlInclude(typeof(PowerUp.PowerUpSerializableState))]
     public class AdditionalSerializableEntityState
     {
         public AdditionalSerializableEntityState()

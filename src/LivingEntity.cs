@@ -143,6 +143,45 @@ namespace MustEatBrains
 			this.Game.CheckDrawDebug(DrawDebugLevel.Directions);
 		}
 
+		public override void Draw(SpriteBatch spriteBatch, GameTime gameTime)
+		{
+			// The living and the undead stand on a shadow; the dead fade without one.
+			if (this.AnimationState != AnimationState.Death)
+			{
+				this.Game.DrawShadow(spriteBatch, this.VisualRectangle, 0.25f);
+			}
+
+			base.Draw(spriteBatch, gameTime);
+		}
+
+		/// <summary>
+		/// Moves as Move does, and every stride walked leaves a footprint, the left and right foot
+		/// in turn, either side of the middle of the feet.
+		/// </summary>
+		protected bool Walk(GameTime gameTime, Vector2 diff)
+		{
+			bool moved = this.Move(diff);
+
+			if (moved)
+			{
+				_stride += this.Speed;
+				if (_stride >= StrideLength)
+				{
+					_stride = 0;
+					_leftFoot = !_leftFoot;
+
+					var footSize = new Vector2(10, 10);
+					var side = new Vector2(-this.FacingDirection.Y, this.FacingDirection.X) * (_leftFoot ? -6 : 6);
+					var bounds = this.BoundingRectangle;
+					var foot = new Vector2(bounds.Center.X, bounds.Bottom) + side - footSize / 2;
+
+					this.Game.TemporaryEntityCache.CreateFootprint(gameTime, Helpers.RectangleFromPositionAndSize(foot, footSize), this.FacingDirection, _leftFoot, 1);
+				}
+			}
+
+			return moved;
+		}
+
 		public virtual void TakeDamage(GameTime gameTime, Entity sourceEntity, int damage)
 		{
 			if (this.Invincible && damage > 0)
@@ -389,6 +428,13 @@ namespace MustEatBrains
 					}
 
 					this.Game.TemporaryEntityCache.CreateBulletTracer(gameTime, source, source + thisSeg);
+
+					// A shot that ends on nothing leaves a hole in the ground where it lands.
+					if (rayTraced.Count == 0)
+					{
+						var holeSize = new Vector2(16, 16);
+						this.Game.TemporaryEntityCache.CreateHole(gameTime, Helpers.RectangleFromPositionAndSize(source + thisSeg - holeSize / 2, holeSize));
+					}
 				}
 			}
 
@@ -524,6 +570,13 @@ namespace MustEatBrains
 		private LivingEntitySerializableState _serlializableState;
 
 		private int _invincibleCount;
+
+		/// <summary>
+		/// Game units walked between two footprints.
+		/// </summary>
+		private const float StrideLength = 30;
+		private float _stride;
+		private bool _leftFoot;
 
 		private bool _canAttack;
 		private TimeSpan _globalCooldownExpiration;
