@@ -21,9 +21,11 @@ namespace MustEatBrains.Tests
                                      typeof(SpawnArea), typeof(SpawnArea), typeof(DamageField), typeof(DamageField) };
                 foreach (var type in placed)
                 {
-                    int count = harness.Game.Entities.Count;
+                    var before = harness.Game.Entities.ToList();
                     harness.Tap(400, 240);
-                    Assert.Contains(harness.Game.Entities.Skip(count), e => e.GetType() == type);
+                    Assert.True(harness.Game.Entities.Except(before).Any(e => e.GetType() == type), type.Name);
+                    // The player steps aside, or it would pick up the pick-up placed under it.
+                    harness.Game.Player?.ForceMoveTo(new Vector2(100, 1000));
                     DoubleTap(harness, 600);
                 }
             }

@@ -8,8 +8,8 @@ using Xunit;
 namespace MustEatBrains.Tests
 {
     /// <summary>
-    /// The player, the AI and the pick-ups, played on the defense map with its allies taken away,
-    /// so only what a test places acts.
+    /// The player, the AI and the pick-ups, played on the defense map with its allies and spawns
+    /// taken away, so only what a test places acts.
     /// </summary>
     public class PlayerTests
     {
@@ -234,9 +234,10 @@ namespace MustEatBrains.Tests
             var harness = new GameHarness();
             harness.Game.Save.ClickToMove = clickToMove;
             harness.Play(GameType.Defense);
-            foreach (var ai in harness.Game.Entities.OfType<AI>().ToList())
+            // Neither the allies nor the graveyard's spawns take part.
+            foreach (var entity in harness.Game.Entities.Where(e => e is AI || e is SpawnArea).ToList())
             {
-                harness.Game.RemoveEntity(ai);
+                harness.Game.RemoveEntity(entity);
             }
             // A first tap within a quarter second of the start would count as a double tap.
             harness.Step(20);

@@ -86,6 +86,11 @@ namespace MustEatBrains.Tests
                 var game = harness.Game;
                 harness.StepUntil(() => game.Entities.OfType<AI>().Any(), 10);
                 var body = game.Entities.OfType<AI>().First();
+                // Nothing else walks, shoots or spawns, so no other effect takes the pooled ones.
+                foreach (var other in game.Entities.Where(e => (e is AI && e != body) || e is SpawnArea).ToList())
+                {
+                    game.RemoveEntity(other);
+                }
 
                 body.TakeDamage(game.LastKnownGameTime, game.Player, 10);
                 game.TemporaryEntityCache.CreateBulletTracer(game.LastKnownGameTime, Vector2.Zero, new Vector2(100, 50));
