@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using MustEatBrains;
 using Xunit;
@@ -101,6 +102,12 @@ namespace MustEatBrains.Tests
                 Assert.True(harness.Game.Save.ClickToMove);
                 Assert.True(harness.Game.Save.HUDOnBottom);
                 Assert.False(harness.Game.Save.Gore);
+
+                // Without gore a wound leaves no blood.
+                harness.Play(GameType.Defense);
+                var ally = harness.Game.Entities.OfType<AI>().First();
+                ally.TakeDamage(harness.Game.LastKnownGameTime, null, 1);
+                Assert.DoesNotContain(harness.Game.Entities, e => e.EntityClass == EntityClass.Blood);
             }
             finally
             {
