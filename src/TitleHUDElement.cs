@@ -28,7 +28,7 @@ namespace MustEatBrains
 
             // The title sits a third of the way down the reference area, the prompt under it.
             Vector2 offset = args.ReferenceOffset + new Vector2(0, args.ReferenceSize.Y / 3);
-            MenuHUDElement.DrawCentered(spriteBatch, hud.TitleFont, "MUST EAT BRAINS", Styles.GetColor(StyleId.UIHighlightText), args, ref offset);
+            MenuHUDElement.DrawCentered(spriteBatch, hud.TitleFont, "ZOMBIE GAME", Styles.GetColor(StyleId.UIHighlightText), args, ref offset);
             offset.Y += args.Scale(k_promptGap);
             MenuHUDElement.DrawCentered(spriteBatch, hud.Font, "TAP TO BEGIN", Styles.GetColor(StyleId.UIColor), args, ref offset);
 

@@ -9,7 +9,7 @@ namespace MustEatBrains
     public class TitleMenuHUDElement : MenuHUDElement
     {
         public TitleMenuHUDElement(ZombieGame game)
-            : base(game, "MUST EAT BRAINS")
+            : base(game, "ZOMBIE GAME")
         { }
 
         protected override List<MenuItem> GetItems()
