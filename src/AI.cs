@@ -84,12 +84,13 @@ namespace MustEatBrains
 
             var target = FindTarget();
 
-            // The first sight of a target is said out loud.
-            if (target != null && _target == null)
+            // The first sight of a target is said out loud; one that comes back into sight is not
+            // greeted again.
+            if (target != null && target != _target)
             {
                 Game.TemporaryEntityCache.CreateSpeechBubble(gameTime, this, Faction == Faction.Undead ? TextureId.Brains : TextureId.Bones);
+                _target = target;
             }
-            _target = target;
 
             if (target == null)
             {

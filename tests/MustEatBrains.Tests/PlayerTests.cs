@@ -135,6 +135,23 @@ namespace MustEatBrains.Tests
         }
 
         [Fact]
+        public void ATargetComingBackIntoSightIsNotGreetedAgain()
+        {
+            using (var harness = PlayAlone())
+            {
+                var near = Center(harness.Game.Player) + new Vector2(300, 0);
+                var zombie = Place(harness, new AI(harness.Game, AIProfileType.Zombie), near);
+                harness.Step();
+                zombie.ForceMoveTo(near + new Vector2(AI.SightRange, 0));
+                harness.Step();
+                zombie.ForceMoveTo(near);
+                harness.Step();
+
+                Assert.Single(harness.Game.Entities, e => e.Name == "SpeechBrains");
+            }
+        }
+
+        [Fact]
         public void ArmedLivingFightTheUndead()
         {
             using (var harness = PlayAlone())
