@@ -69,9 +69,12 @@ namespace MustEatBrains.Tests
                 AddOtherKinds(harness);
                 harness.Step(150);
                 SetActive(harness.Game, false);
+                // The world is taken as the save holds it: the paused frame after it may still
+                // end an animation as it is drawn (a walk's loop turns to Idle).
+                var saved = Snapshot(harness.Game);
                 harness.Step();
                 Assert.Equal(GameState.Paused, harness.Game.GameState);
-                var before = Snapshot(harness.Game);
+                var before = Snapshot(harness.Game).Take(1).Concat(saved.Skip(1)).ToList();
                 harness.Dispose();
 
                 harness = new GameHarness(clearStorage: false);
