@@ -251,8 +251,9 @@ namespace MustEatBrains.Tests
             var harness = new GameHarness();
             harness.Game.Save.ClickToMove = clickToMove;
             harness.Play(GameType.Defense);
-            // Neither the allies nor the graveyard's spawns take part.
-            foreach (var entity in harness.Game.Entities.Where(e => e is AI || e is SpawnArea).ToList())
+            // Neither the allies nor the graveyard's spawns take part, nor what they left, such as
+            // their speech bubbles.
+            foreach (var entity in harness.Game.Entities.Where(e => e is AI || e is SpawnArea || e is TemporaryEntity).ToList())
             {
                 harness.Game.RemoveEntity(entity);
             }
