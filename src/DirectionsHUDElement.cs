@@ -83,32 +83,40 @@ namespace MustEatBrains
         {
             if (Game.Input.MenuSelect)
             {
-                // On the last page, selecting asks to go back to the help menu; the advance below
-                // is still queued, so the menu switch and the page step happen in the same frame.
-                if (!_screens.HasNext)
+                // On the last page, or with no pages once Draw has dropped the selection, selecting
+                // asks to go back to the help menu; the advance below is still queued, so the menu
+                // switch and the page step happen in the same frame.
+                if (_screens == null || !_screens.HasNext)
                 {
                     Game.SetGameStateIfReady(Game.LastKnownGameTime, GameState.HelpMenu);
                 }
 
                 // The advance is deferred until after this update pass, so the page keeps its
-                // current index for the rest of this frame's update.
+                // current index for the rest of this frame's update. Draw may drop the selection
+                // in between.
                 hud.Game.PostUpdateCallback((theGameTime) =>
                 {
-                    _screens.Next();
+                    if (_screens != null)
+                    {
+                        _screens.Next();
+                    }
                 });
             }
             if (Game.Input.MenuCancel)
             {
-                // On the first page, cancel asks to return to the help menu, the same as paging
-                // past the last page.
-                if (!_screens.HasPrevious)
+                // On the first page, or with no pages, cancel asks to return to the help menu, the
+                // same as paging past the last page.
+                if (_screens == null || !_screens.HasPrevious)
                 {
                     Game.SetGameStateIfReady(Game.LastKnownGameTime, GameState.HelpMenu);
                 }
 
                 // Unlike the forward step, stepping back is applied at once, within the same
                 // update.
-                _screens.Previous();
+                if (_screens != null)
+                {
+                    _screens.Previous();
+                }
             }
 
             base.Update(gameTime, hud);

@@ -84,6 +84,13 @@ namespace MustEatBrains.Tests
                     harness.Back();
                     Assert.Equal(GameState.HelpMenu, harness.Game.GameState);
                 }
+
+                // With the category changed under the shown pages there are none to turn: a tap
+                // returns to the help menu.
+                TapItem(harness, 0);
+                DirectionsHUDElement.DesiredCategory = DirectionsHUDElement.Category.Living;
+                harness.Tap(400, 240);
+                Assert.Equal(GameState.HelpMenu, harness.Game.GameState);
             }
         }
 
