@@ -256,9 +256,9 @@ namespace MustEatBrains
 
             if (_clicking)
             {
-                // The held-attack latch survives only while singleTouch stays true and holding is
+                // The held-attack latch survives while the finger stays down and holding is
                 // allowed. Otherwise it is released here, before being reapplied below.
-                if (!singleTouch || !attackOnHold)
+                if (!anyTouch || !attackOnHold)
                 {
                     _holdingAttack = false;
                 }

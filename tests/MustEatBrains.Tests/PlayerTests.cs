@@ -94,6 +94,15 @@ namespace MustEatBrains.Tests
                 Tap(harness, Center(zombie));
                 Assert.Equal(AnimationState.Death, zombie.AnimationState);
                 Assert.Equal(0, player.Bullets);
+
+                // An automatic weapon fires on while the finger stays down after a double tap.
+                player.PrimaryWeapon = WeaponType.AssaultRifle;
+                player.Bullets = 10;
+                harness.Step(70);
+                var aim = harness.Game.TransformIntoScreenSpace(Center(player) - new Vector2(0, 150));
+                Tap(harness, Center(player) - new Vector2(0, 150));
+                harness.Hold(aim.X, aim.Y, 90);
+                Assert.InRange(player.Bullets, 0, 8);
             }
         }
 
