@@ -689,8 +689,8 @@ namespace MustEatBrains
         public void GameOver( GameTime gameTime )
         {
             // This guard keeps the score record and the trial count from being added twice when
-            // GameOver is called again in a later frame.
-            if ( GameState != GameState.GameOver )
+            // GameOver is called again in a later frame, also once the high scores are shown.
+            if ( GameState != GameState.GameOver && GameState != GameState.GameOverScores )
             {
                 SetGameState( gameTime, GameState.GameOver );
 

@@ -95,6 +95,11 @@ namespace MustEatBrains.Tests
 
                 harness.Tap(400, 240);
                 Assert.Equal(GameState.GameOverScores, harness.Game.GameState);
+                // Ended again on the scores screen, the game stays there and adds no second record.
+                harness.Game.PostUpdateCallback(gameTime => harness.Game.GameOver(gameTime));
+                harness.Step(2);
+                Assert.Equal(GameState.GameOverScores, harness.Game.GameState);
+                Assert.Single(harness.Game.Save.GetHighScores(GameType.Defense), s => s.LengthInSeconds > 0);
 
                 harness.Back();
                 harness.Back();
