@@ -98,27 +98,29 @@ namespace MustEatBrains
         /// </summary>
         public void Initialize()
         {
-            var filesystem = IsolatedStorageFile.GetUserStoreForApplication();
-            if (!filesystem.FileExists(SaveStateFileName))
+            using (var filesystem = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                return;
-            }
-            try
-            {
-                using (Stream stream = new IsolatedStorageFileStream(SaveStateFileName, FileMode.Open, filesystem))
+                if (!filesystem.FileExists(SaveStateFileName))
                 {
-                    _state = (SerializableSaveState)new XmlSerializer(typeof(SerializableSaveState)).Deserialize(stream);
+                    return;
                 }
-            }
-            catch (InvalidOperationException)
-            {
-                Helpers.Trace("Error in the saved settings. Using the defaults");
+                try
+                {
+                    using (Stream stream = new IsolatedStorageFileStream(SaveStateFileName, FileMode.Open, filesystem))
+                    {
+                        _state = (SerializableSaveState)new XmlSerializer(typeof(SerializableSaveState)).Deserialize(stream);
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                    Helpers.Trace("Error in the saved settings. Using the defaults");
+                }
             }
         }
 
         public void Save()
         {
-            var filesystem = IsolatedStorageFile.GetUserStoreForApplication();
+            using (var filesystem = IsolatedStorageFile.GetUserStoreForApplication())
             using (Stream stream = new IsolatedStorageFileStream(SaveStateFileName, FileMode.Create, filesystem))
             {
                 new XmlSerializer(typeof(SerializableSaveState)).Serialize(stream, _state);

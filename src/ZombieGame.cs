@@ -1224,8 +1224,8 @@ namespace MustEatBrains
             }
             serialized.Entities = entityList.ToArray();
 
-            IsolatedStorageFile filesystem = IsolatedStorageFile.GetUserStoreForApplication();
             // FileMode.Create overwrites any previous save.
+            using ( IsolatedStorageFile filesystem = IsolatedStorageFile.GetUserStoreForApplication() )
             using ( Stream stream = new IsolatedStorageFileStream( GameStateFileName, FileMode.Create, filesystem ) )
             {
                 var serializer = new XmlSerializer( typeof( SerializedGame ) );
@@ -1244,8 +1244,10 @@ namespace MustEatBrains
         }
         bool CheckIfHaveSavedGame()
         {
-            var filesystem = IsolatedStorageFile.GetUserStoreForApplication();
-            return filesystem.FileExists( GameStateFileName );
+            using ( var filesystem = IsolatedStorageFile.GetUserStoreForApplication() )
+            {
+                return filesystem.FileExists( GameStateFileName );
+            }
         }
         public void DeleteSavedGame()
         {
@@ -1254,8 +1256,10 @@ namespace MustEatBrains
                 return;
             }
 
-            var filesystem = IsolatedStorageFile.GetUserStoreForApplication();
-            filesystem.DeleteFile( GameStateFileName );
+            using ( var filesystem = IsolatedStorageFile.GetUserStoreForApplication() )
+            {
+                filesystem.DeleteFile( GameStateFileName );
+            }
             _haveSavedGame = false;
         }
 
@@ -1268,10 +1272,9 @@ namespace MustEatBrains
 
             SerializedGame savedGame = null;
 
-            var filesystem = IsolatedStorageFile.GetUserStoreForApplication();
-
             try
             {
+                using ( var filesystem = IsolatedStorageFile.GetUserStoreForApplication() )
                 using ( Stream stream = new IsolatedStorageFileStream( GameStateFileName, FileMode.Open, filesystem ) )
                 {
                     var serializer = new XmlSerializer( typeof( SerializedGame ) );
