@@ -19,9 +19,9 @@ namespace MustEatBrains
                 // Milliseconds % 128 gives 0..127; halving gives 0..63, so green and blue dip by
                 // up to 63 in a repeating sawtooth.
                 time /= 2;
-                // The byte cast wraps rather than clamps, so a channel below the subtraction
-                // amount wraps to a high value.
-                color = new Color(color.R, (byte)(color.G - time), (byte)(color.B - time));
+                // The int overload clamps, so a channel below the subtraction amount stops at 0,
+                // and alpha is kept.
+                color = new Color(color.R, color.G - time, color.B - time, color.A);
             }
 
             float fadePercentage = entity.GetFadePercentage(gameTime);
