@@ -172,8 +172,9 @@ namespace MustEatBrains
         #endregion
 
         /// <summary>
-        /// Reused entities keep any properties from their previous use apart from EntityClass, so
-        /// every Create method must set all fields it relies on.
+        /// Reused entities keep any properties from their previous use apart from EntityClass and
+        /// what TemporaryEntity clears on removal (painters, think, follow and fade), so every
+        /// Create method must set all other fields it relies on.
         /// </summary>
         private TemporaryEntity CheckOutTemporaryEntity()
         {

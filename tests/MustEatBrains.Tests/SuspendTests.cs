@@ -115,10 +115,13 @@ namespace MustEatBrains.Tests
             {
                 harness.Play(GameType.Defense);
                 var game = harness.Game;
-                // Across the left bound, which is 20 units in from the edge.
+                // Forced from inside across the left bound, which is 20 units in from the edge, it
+                // can still move back in.
                 var stray = new Entity(game) { Name = "Stray", Incorporeal = true };
+                stray.ForceMoveTo(new Vector2(600, 600));
                 stray.ForceMoveTo(new Vector2(0, 600));
                 game.AddEntity(stray);
+                Assert.True(stray.Move(new Vector2(1, 0)));
                 var walls = WallBounds(game);
 
                 game.SaveGame();

@@ -110,6 +110,17 @@ namespace MustEatBrains.Tests
                 harness.StepUntil(() => !game.Entities.Contains(body), 90);
                 Assert.Single(Named(game, "Bones"));
                 Assert.Single(Named(game, "Blood"));
+
+                // A speech bubble handed back leaves neither its icon nor its speaker to the
+                // effect that reuses it.
+                game.TemporaryEntityCache.CreateSpeechBubble(game.LastKnownGameTime, game.Player, TextureId.Brains);
+                var bubble = Assert.Single(Named(game, "SpeechBrains"));
+                harness.StepUntil(() => !game.Entities.Contains(bubble), 150);
+                game.TemporaryEntityCache.CreateHole(game.LastKnownGameTime, new Rectangle(0, 0, 10, 10));
+                harness.Step();
+                Assert.Contains(bubble, game.Entities);
+                Assert.Null(bubble.OverlayPainter);
+                Assert.Equal(Vector2.Zero, bubble.Position);
             }
         }
     }
