@@ -12,23 +12,23 @@ namespace MustEatBrains
             Incorporeal = true;
             // Waypoint data is kept in its own additional state, which is saved alongside the base
             // state.
-            _serlializableState = new AIWaypointSerializableState();
+            _serializableState = new AIWaypointSerializableState();
         }
         public AIWaypoint(ZombieGame game, SerializedEntity serialized)
             : base(game, serialized)
         {
             // If the saved data has no waypoint state, fresh defaults are used so the properties
             // never read through null.
-            _serlializableState = (AIWaypointSerializableState)serialized.GetAdditionalState(typeof(AIWaypointSerializableState));
-            if (_serlializableState == null)
+            _serializableState = (AIWaypointSerializableState)serialized.GetAdditionalState(typeof(AIWaypointSerializableState));
+            if (_serializableState == null)
             {
-                _serlializableState = new AIWaypointSerializableState();
+                _serializableState = new AIWaypointSerializableState();
             }
         }
 
         protected override void SerializeEntity(List<AdditionalSerializableEntityState> extraState)
         {
-            extraState.Add(_serlializableState);
+            extraState.Add(_serializableState);
             base.SerializeEntity(extraState);
         }
 
@@ -38,28 +38,28 @@ namespace MustEatBrains
             public int PrerequisiteWaypointId;
         }
 
-        private AIWaypointSerializableState _serlializableState;
+        private AIWaypointSerializableState _serializableState;
 
         public int WaypointId
         {
             get
             {
-                return _serlializableState.WaypointId;
+                return _serializableState.WaypointId;
             }
             set
             {
-                _serlializableState.WaypointId = value;
+                _serializableState.WaypointId = value;
             }
         }
         public int PrerequisiteWaypointId
         {
             get
             {
-                return _serlializableState.PrerequisiteWaypointId;
+                return _serializableState.PrerequisiteWaypointId;
             }
             set
             {
-                _serlializableState.PrerequisiteWaypointId = value;
+                _serializableState.PrerequisiteWaypointId = value;
             }
         }
 

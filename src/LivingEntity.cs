@@ -28,7 +28,7 @@ namespace MustEatBrains
 		{
 			// The state has to be assigned before CompleteConstruction, or that method would
 			// replace the loaded values with a fresh default.
-			_serlializableState = (LivingEntitySerializableState) serialized.GetAdditionalState(typeof(LivingEntitySerializableState));
+			_serializableState = (LivingEntitySerializableState) serialized.GetAdditionalState(typeof(LivingEntitySerializableState));
 			this.CompleteConstruction();
 
 			// An entity loaded already dead is removed again, just as a live kill is.
@@ -40,9 +40,9 @@ namespace MustEatBrains
 
 		private void CompleteConstruction()
 		{
-			if (_serlializableState == null)
+			if (_serializableState == null)
 			{
-				_serlializableState = new LivingEntitySerializableState();
+				_serializableState = new LivingEntitySerializableState();
 			}
 			
 			_canAttack = true;
@@ -51,7 +51,7 @@ namespace MustEatBrains
 
 		protected override void SerializeEntity(List<AdditionalSerializableEntityState> extraState)
 		{
-			extraState.Add(_serlializableState);
+			extraState.Add(_serializableState);
 
 			base.SerializeEntity(extraState);
 		}
@@ -68,12 +68,12 @@ namespace MustEatBrains
 		{
 			get
 			{
-				return this._serlializableState.Health;
+				return this._serializableState.Health;
 			}
 			protected set
 			{
 				// Only an upper clamp is applied, so health can go negative.
-				this._serlializableState.Health = Math.Min(value, this.MaxHealth);
+				this._serializableState.Health = Math.Min(value, this.MaxHealth);
 			}
 		}
 
@@ -81,11 +81,11 @@ namespace MustEatBrains
 		{
 			get
 			{
-				return _serlializableState.MaxHealth;
+				return _serializableState.MaxHealth;
 			}
 			set
 			{
-				_serlializableState.MaxHealth = value;
+				_serializableState.MaxHealth = value;
 				// Reassigning applies the clamp in the Health setter, so lowering MaxHealth cuts
 				// current health down to it.
 				Health = Health; // reclamp
@@ -108,11 +108,11 @@ namespace MustEatBrains
 		{
 			get
 			{
-				return _serlializableState.PrimaryWeapon;
+				return _serializableState.PrimaryWeapon;
 			}
 			set
 			{
-				_serlializableState.PrimaryWeapon = value;
+				_serializableState.PrimaryWeapon = value;
 			}
 		}
 
@@ -120,11 +120,11 @@ namespace MustEatBrains
 		{
 			get
 			{
-				return _serlializableState.Bullets;
+				return _serializableState.Bullets;
 			}
 			set
 			{
-				_serlializableState.Bullets = value;
+				_serializableState.Bullets = value;
 			}
 		}
 
@@ -566,7 +566,7 @@ namespace MustEatBrains
 			public int Bullets;
 		}
 
-		private LivingEntitySerializableState _serlializableState;
+		private LivingEntitySerializableState _serializableState;
 
 		private int _invincibleCount;
 
