@@ -104,7 +104,7 @@ namespace MustEatBrains
 							{
 								// For Doodad and Scenery descriptions, Argument1 is passed through
 								// unchanged as a type or texture number.
-								Argument1 = 3
+								Argument1 = (int)TextureId.Medkit
 							}
 						}
 					}
@@ -120,7 +120,7 @@ namespace MustEatBrains
 						{
 							new EntityDescription(EntityType.Scenery)
 							{
-								Argument1 = 6
+								Argument1 = (int)TextureId.Bones
 							}
 						}
 					}
@@ -211,11 +211,11 @@ namespace MustEatBrains
 			var direction = input.Direction;
 			Move(direction);
 
-			// A second tap within 250 ms, as for InputState's double tap, changes the brush
-			// instead: to the previous one on the left half of the screen and to the next one on
-			// the right half. The first tap has placed the old brush. Input.Attack can't tell,
-			// since with a hand-to-hand player every tap is an attack.
-			var doubleTap = input.MenuSelect && (gameTime.TotalGameTime - _lastTap).TotalMilliseconds < 250;
+			// A second tap as quick as InputState's double tap changes the brush instead: to the
+			// previous one on the left half of the screen and to the next one on the right half.
+			// The first tap has placed the old brush. Input.Attack can't tell, since with a
+			// hand-to-hand player every tap is an attack.
+			var doubleTap = input.MenuSelect && (gameTime.TotalGameTime - _lastTap).TotalMilliseconds < InputState.k_doubleTapMs;
 			if (input.MenuSelect)
 				_lastTap = gameTime.TotalGameTime;
 			if (doubleTap)

@@ -410,7 +410,7 @@ namespace MustEatBrains
         }
         private void FadeToRemoveThink(GameTime gameTime)
         {
-            FadeToRemoveThink(gameTime, 2);
+            FadeToRemoveThink(gameTime, TemporaryEntityCache.FadeTime);
         }
         private void FadeToRemoveThink(GameTime gameTime, double fadeTime)
         {

@@ -28,7 +28,7 @@ namespace MustEatBrains
         /// Two new taps that start less than this many milliseconds apart count as a double tap,
         /// which becomes an attack.
         /// </summary>
-        private const int k_doubleTapMs = 250;
+        public const int k_doubleTapMs = 250;
 
         public InputState()
         {

@@ -34,7 +34,7 @@ namespace MustEatBrains
 			// An entity loaded already dead is removed again, just as a live kill is.
 			if (this.Health <= 0)
 			{
-				ScheduleRemove(game.LastKnownGameTime, 8, true, false);
+				ScheduleRemove(game.LastKnownGameTime, TemporaryEntityCache.CorpseFadeTime, true, false);
 			}
 		}
 
@@ -213,7 +213,7 @@ namespace MustEatBrains
 				this.AnimationState = AnimationState.Death;
 
 				this.Incorporeal = true;
-				this.ScheduleRemove(gameTime, 8, true, false);
+				this.ScheduleRemove(gameTime, TemporaryEntityCache.CorpseFadeTime, true, false);
 
 				this.Killed(gameTime, sourceEntity);
 

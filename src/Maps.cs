@@ -56,7 +56,7 @@ namespace MustEatBrains
 			entities.Add(new EntityDescription(EntityType.Spawn, "Enemy Spawn", new Vector2(0, graveyardBottomRight.Y), graveyardSize, 2));
 			// Tomb scenery is drawn over the same rectangle as the enemy spawn, so the spawn area
 			// looks like a graveyard.
-			entities.Add(new EntityDescription(EntityType.Scenery, "Enemy Spawn", new Vector2(0, graveyardBottomRight.Y), graveyardSize, 23, 1, 0));
+			entities.Add(new EntityDescription(EntityType.Scenery, "Enemy Spawn", new Vector2(0, graveyardBottomRight.Y), graveyardSize, (int)TextureId.Tombstones, 1, 0));
 
 			#region player
 			// The player starts horizontally centred, half a border height above row 2, in the
@@ -64,10 +64,10 @@ namespace MustEatBrains
 			entities.Add(new EntityDescription(EntityType.Player, "Player", new Vector2(playerTest.X, topOfRow2 - borderSize.Y / 2), Vector2.Zero));
 			#endregion
 			// allies
-			entities.Add(new EntityDescription(EntityType.AI, "Ally1", new Vector2(borderSize.X + (houseSize.X * 0.7f), topOfHome + houseSize.Y * 0.75f), Vector2.Zero, 1, 2));
-			entities.Add(new EntityDescription(EntityType.AI, "Ally2", new Vector2(borderSize.X + (houseSize.X * 1.7f), topOfHome + houseSize.Y * 0.75f), Vector2.Zero, 1, 5));
-			entities.Add(new EntityDescription(EntityType.AI, "Ally3", new Vector2(houseSize.X * 0.7f, topOfRow2 + houseSize.Y * 0.25f), Vector2.Zero, 1, 4));
-			entities.Add(new EntityDescription(EntityType.AI, "Ally4", new Vector2(houseSize.X * 1.7f, topOfRow2 + houseSize.Y * 0.75f), Vector2.Zero, 1, 2));
+			entities.Add(new EntityDescription(EntityType.AI, "Ally1", new Vector2(borderSize.X + (houseSize.X * 0.7f), topOfHome + houseSize.Y * 0.75f), Vector2.Zero, 1, (int)WeaponType.Pistol));
+			entities.Add(new EntityDescription(EntityType.AI, "Ally2", new Vector2(borderSize.X + (houseSize.X * 1.7f), topOfHome + houseSize.Y * 0.75f), Vector2.Zero, 1, (int)WeaponType.Rifle));
+			entities.Add(new EntityDescription(EntityType.AI, "Ally3", new Vector2(houseSize.X * 0.7f, topOfRow2 + houseSize.Y * 0.25f), Vector2.Zero, 1, (int)WeaponType.Shotgun));
+			entities.Add(new EntityDescription(EntityType.AI, "Ally4", new Vector2(houseSize.X * 1.7f, topOfRow2 + houseSize.Y * 0.75f), Vector2.Zero, 1, (int)WeaponType.Pistol));
 
 			// waypoints
 			var waypointSize = new Vector2(borderSize.X / 3, borderSize.Y / 2);
@@ -124,9 +124,9 @@ namespace MustEatBrains
 
 			// Two horizon layers share the rectangle above the map, which has a negative Y, with
 			// the background colour layer added first.
-			entities.Add(new EntityDescription(EntityType.Scenery, "Horizon", new Vector2(0, -map.HorizonSize), new Vector2(gameSize.X, map.HorizonSize), 49, 0, 0, StyleId.BackgroundColor));
-			entities.Add(new EntityDescription(EntityType.Scenery, "Horizon", new Vector2(0, -map.HorizonSize), new Vector2(gameSize.X, map.HorizonSize), 48, 0, 0, StyleId.SceneryColor));
-			entities.Add(new EntityDescription(EntityType.Scenery, "Grass", new Vector2(0, 0), Helpers.VectorFromPoint(gameSize), 13, 1, 0, StyleId.GroundCoverColor));
+			entities.Add(new EntityDescription(EntityType.Scenery, "Horizon", new Vector2(0, -map.HorizonSize), new Vector2(gameSize.X, map.HorizonSize), (int)TextureId.HorizonBase, 0, 0, StyleId.BackgroundColor));
+			entities.Add(new EntityDescription(EntityType.Scenery, "Horizon", new Vector2(0, -map.HorizonSize), new Vector2(gameSize.X, map.HorizonSize), (int)TextureId.Horizon, 0, 0, StyleId.SceneryColor));
+			entities.Add(new EntityDescription(EntityType.Scenery, "Grass", new Vector2(0, 0), Helpers.VectorFromPoint(gameSize), (int)TextureId.Grass, 1, 0, StyleId.GroundCoverColor));
 
 			#region scenery
 			AddScatteredScenery(entities, gameSize, new Vector2(30, 15), new Vector2(200, 200), 0.5f, TextureId.Trees, true, true, "Trees");
@@ -173,7 +173,7 @@ namespace MustEatBrains
 			// There is one tomb row per rowHeight. A graveyard 3 standard sizes tall gives 3 rows,
 			// and any leftover part of a row extends past the graveyard.
 			for (float y = position.Y; y < position.Y + size.Y; y += rowHeight)
-				entities.Add(new EntityDescription(EntityType.Scenery, "Tomb" + name, new Vector2(position.X, y), new Vector2(size.X, rowHeight), 23, 1, 1));
+				entities.Add(new EntityDescription(EntityType.Scenery, "Tomb" + name, new Vector2(position.X, y), new Vector2(size.X, rowHeight), (int)TextureId.Tombstones, 1, 1));
 		}
 
 
@@ -214,9 +214,9 @@ namespace MustEatBrains
 
 			#region map
 
-			entities.Add(new EntityDescription(EntityType.Scenery, "Horizon", new Vector2(0, -map.HorizonSize), new Vector2(gameSize.X, map.HorizonSize), 49, 0, 0, StyleId.BackgroundColor));
-			entities.Add(new EntityDescription(EntityType.Scenery, "Horizon", new Vector2(0, -map.HorizonSize), new Vector2(gameSize.X, map.HorizonSize), 48, 0, 0, StyleId.SceneryColor));
-			entities.Add(new EntityDescription(EntityType.Scenery, "Grass", new Vector2(0, 0), Helpers.VectorFromPoint(gameSize), 13, 1, 0, StyleId.GroundCoverColor));
+			entities.Add(new EntityDescription(EntityType.Scenery, "Horizon", new Vector2(0, -map.HorizonSize), new Vector2(gameSize.X, map.HorizonSize), (int)TextureId.HorizonBase, 0, 0, StyleId.BackgroundColor));
+			entities.Add(new EntityDescription(EntityType.Scenery, "Horizon", new Vector2(0, -map.HorizonSize), new Vector2(gameSize.X, map.HorizonSize), (int)TextureId.Horizon, 0, 0, StyleId.SceneryColor));
+			entities.Add(new EntityDescription(EntityType.Scenery, "Grass", new Vector2(0, 0), Helpers.VectorFromPoint(gameSize), (int)TextureId.Grass, 1, 0, StyleId.GroundCoverColor));
 			
 			AddScatteredScenery(entities, gameSize, new Vector2(20, 10), new Vector2(150, 80), 0.5f, TextureId.SmallPlants, false, false, "SmallPlants");
 
@@ -233,10 +233,10 @@ namespace MustEatBrains
 			var bottomLeft = bottomRight - tileSize;
 
 			// corners
-			entities.Add(new EntityDescription(EntityType.Wall, "Wall-TL", topLeft, tileSize, 0, 1));
-			entities.Add(new EntityDescription(EntityType.Wall, "Wall-TR", new Vector2(bottomLeft.X, topLeft.Y), tileSize, 2, 1));
-			entities.Add(new EntityDescription(EntityType.Wall, "Wall-BL", new Vector2(topLeft.X, bottomLeft.Y), tileSize, 5, 1));
-			entities.Add(new EntityDescription(EntityType.Wall, "Wall-BR", bottomLeft, tileSize, 7, 1));
+			entities.Add(new EntityDescription(EntityType.Wall, "Wall-TL", topLeft, tileSize, (int)WallPiece.TopLeft, (int)WallType.Window));
+			entities.Add(new EntityDescription(EntityType.Wall, "Wall-TR", new Vector2(bottomLeft.X, topLeft.Y), tileSize, (int)WallPiece.TopRight, (int)WallType.Window));
+			entities.Add(new EntityDescription(EntityType.Wall, "Wall-BL", new Vector2(topLeft.X, bottomLeft.Y), tileSize, (int)WallPiece.BottomLeft, (int)WallType.Window));
+			entities.Add(new EntityDescription(EntityType.Wall, "Wall-BR", bottomLeft, tileSize, (int)WallPiece.BottomRight, (int)WallType.Window));
 			// door
 			float doorSize = 0.5f;
 			// The door tile ends at the centre of the house. With the 90 by 100 house and 30 by 40
@@ -249,25 +249,25 @@ namespace MustEatBrains
 				// A tile counts as the door when its left edge falls inside the door range, and
 				// only the wall on the side given by doorPosition becomes a door.
 				var isDoor = x >= doorTopLeft.X && x < doorBottomRight.X;
-				var topType = (WallType)((isDoor && doorPosition == Direction.Up) ? 2 : 1);
-				var bottomType = (WallType)((isDoor && doorPosition == Direction.Down) ? 2 : 1);
-				entities.Add(new EntityDescription(EntityType.Wall, "Wall-T", new Vector2(x, topLeft.Y), tileSize, 1, (int)topType));
-				entities.Add(new EntityDescription(EntityType.Wall, "Wall-B", new Vector2(x, bottomLeft.Y), tileSize, 6, (int)bottomType));
+				var topType = (isDoor && doorPosition == Direction.Up) ? WallType.Door : WallType.Window;
+				var bottomType = (isDoor && doorPosition == Direction.Down) ? WallType.Door : WallType.Window;
+				entities.Add(new EntityDescription(EntityType.Wall, "Wall-T", new Vector2(x, topLeft.Y), tileSize, (int)WallPiece.Top, (int)topType));
+				entities.Add(new EntityDescription(EntityType.Wall, "Wall-B", new Vector2(x, bottomLeft.Y), tileSize, (int)WallPiece.Bottom, (int)bottomType));
 			}
 			// left and right
 			for (float y = wallTopLeft.Y; y < bottomLeft.Y; y += tileSize.Y)
 			{
 				var isDoor = y >= doorTopLeft.Y && y < doorBottomRight.Y;
-				var leftType = (WallType)((isDoor && doorPosition == Direction.Left) ? 2 : 1);
-				var rightType = (WallType)((isDoor && doorPosition == Direction.Right) ? 2 : 1);
-				entities.Add(new EntityDescription(EntityType.Wall, "Wall-L", new Vector2(topLeft.X, y), tileSize, 3, (int)leftType));
-				entities.Add(new EntityDescription(EntityType.Wall, "Wall-R", new Vector2(bottomLeft.X, y), tileSize, 4, (int)rightType));
+				var leftType = (isDoor && doorPosition == Direction.Left) ? WallType.Door : WallType.Window;
+				var rightType = (isDoor && doorPosition == Direction.Right) ? WallType.Door : WallType.Window;
+				entities.Add(new EntityDescription(EntityType.Wall, "Wall-L", new Vector2(topLeft.X, y), tileSize, (int)WallPiece.Left, (int)leftType));
+				entities.Add(new EntityDescription(EntityType.Wall, "Wall-R", new Vector2(bottomLeft.X, y), tileSize, (int)WallPiece.Right, (int)rightType));
 			}
 			
 			// floor
 			Vector2 floorTopLeft = new Vector2(topLeft.X, topLeft.Y + (tileSize.Y * 0.9f));
 			Vector2 floorSize = size - new Vector2(0, tileSize.Y * 1f);
-			entities.Add(new EntityDescription(EntityType.Scenery, "Floor", floorTopLeft, floorSize, 14));
+			entities.Add(new EntityDescription(EntityType.Scenery, "Floor", floorTopLeft, floorSize, (int)TextureId.WoodFloor));
 			// The roof extends one tile above the floor, covering the house from 4 units above its
 			// top down to the bottom.
 			entities.Add(new EntityDescription(EntityType.Roof, "Roof", floorTopLeft - new Vector2(0,tileSize.Y), floorSize + new Vector2(0, tileSize.Y) ));
