@@ -106,16 +106,14 @@ namespace MustEatBrains {
             // DressWoman and OldMan attach only Direction.Right. Lookups for Up or Down find no
             // entry, and GetFlipbook returns null for them.
             CharacterFlipbook[AnimationId.DressWoman] = new Dictionary<AnimationState, Dictionary<Direction, Flipbook>>();
-            var temp = LoadAnimations(LoadOffsetFrames("DressWoman.East.Frames.npng", "DressWoman/East/"),
-                                      "DressWoman.East.Animations.xml");
-            AttachDirectionAnimation(temp,
+            AttachDirectionAnimation(LoadAnimations(LoadOffsetFrames("DressWoman.East.Frames.npng", "DressWoman/East/"),
+                                                    "DressWoman.East.Animations.xml"),
                                      Direction.Right,
                                      CharacterFlipbook[AnimationId.DressWoman]);
 
             CharacterFlipbook[AnimationId.OldMan] = new Dictionary<AnimationState, Dictionary<Direction, Flipbook>>();
-            var temp2 = LoadAnimations(LoadOffsetFrames("OldMan.East.Frames.npng", "OldMan/East/"),
-                                       "OldMan.East.Animations.xml");
-            AttachDirectionAnimation(temp2,
+            AttachDirectionAnimation(LoadAnimations(LoadOffsetFrames("OldMan.East.Frames.npng", "OldMan/East/"),
+                                                    "OldMan.East.Animations.xml"),
                                      Direction.Right,
                                      CharacterFlipbook[AnimationId.OldMan]);
 
@@ -267,7 +265,7 @@ namespace MustEatBrains {
         public static Vector4 GetContentMargins(Point originalSize, Point collisionSize, Vector2 orientation) {
             // Ratio of the whole image to the collision box on each axis. Example: a 300x150 image
             // over a 150x150 box gives (2, 1).
-            Vector2 diff = new Vector2((float)originalSize.X / (float)collisionSize.X, (float)originalSize.Y / (float)collisionSize.Y);
+            Vector2 diff = new Vector2((float)originalSize.X / collisionSize.X, (float)originalSize.Y / collisionSize.Y);
             // Returns left, top, right and bottom extents in units of the collision box, with the
             // box anchored at the given orientation. For (2, 1) and orientation (0.5, 0.5) this is
             // (-1, -0.5, 1, 0.5); with orientation (0.5, 0.9) the image reaches 0.9 box heights up

@@ -316,8 +316,7 @@ namespace MustEatBrains
             Vector2 drawOffset = offset;
             Vector2 frameSize = args.Scale(50, 50);
 
-            Flipbook flipbook = null;
-            flipbook = hud.Game.GameContent.GetFlipbook(AnimationId.HatMan, AnimationState.Idle, Direction.Right);
+            Flipbook flipbook = hud.Game.GameContent.GetFlipbook(AnimationId.HatMan, AnimationState.Idle, Direction.Right);
             Helpers.DrawFrameHorizontally(spriteBatch, flipbook.Frames[0], ref drawOffset, frameSize, Styles.GetColor(StyleId.UIEntityColor));
             drawOffset.X += args.Scale(10);
             flipbook = hud.Game.GameContent.GetFlipbook(AnimationId.ToughGirl, AnimationState.Idle, Direction.Right);
@@ -437,8 +436,7 @@ namespace MustEatBrains
             Vector2 drawOffset = offset;
             Vector2 frameSize = args.Scale(50, 50);
 
-            Flipbook flipbook = null;
-            flipbook = hud.Game.GameContent.GetFlipbook(AnimationId.Zombie, AnimationState.Idle, Direction.Right);
+            Flipbook flipbook = hud.Game.GameContent.GetFlipbook(AnimationId.Zombie, AnimationState.Idle, Direction.Right);
             Helpers.DrawFrameHorizontally(spriteBatch, flipbook.Frames[0], ref drawOffset, frameSize, Styles.GetColor(StyleId.UIEntityColor));
             // The zombies get a wider gap of 20 than the living figures on the undead page, which
             // use 10.

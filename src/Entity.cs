@@ -613,8 +613,7 @@ namespace MustEatBrains
         }
         public bool CanMoveTo(Vector2 position, List<Entity> entitiesToCheckAgainst, out List<Entity> collidingEntities)
         {
-            Vector2 endPosition = position;
-            Rectangle endRect = Helpers.RectangleFromPoints(endPosition, endPosition + Size);
+            Rectangle endRect = Helpers.RectangleFromPoints(position, position + Size);
             BoundingBox endBox = Helpers.BoundingBoxFromRectangle(endRect);
             return CanMoveTo(endBox, entitiesToCheckAgainst, out collidingEntities);
         }
@@ -703,7 +702,6 @@ namespace MustEatBrains
 
         protected static bool EntityIntersect(BoundingBox box, Entity entity, bool useVisibleBounds)
         {
-            FloatRectangle rect = Helpers.FloatRectangleFromBoundingBox(box);
             bool intersect = false;
             List<BoundingBox> boxesToCheck = entity.GetBounds(useVisibleBounds);
             foreach (BoundingBox entityBox in boxesToCheck)
@@ -717,8 +715,7 @@ namespace MustEatBrains
         protected static bool EntityIntersect(Ray ray, Entity entity)
         {
             bool intersect = false;
-            List<BoundingBox> boxesToCheck = null;
-            boxesToCheck = entity.GetBounds(true);
+            List<BoundingBox> boxesToCheck = entity.GetBounds(true);
             foreach (BoundingBox entityBox in boxesToCheck)
             {
                 float? result = ray.Intersects(entityBox);

@@ -84,7 +84,6 @@ namespace MustEatBrains
                 Entity entity = cache as Entity;
                 if (entity != null)
                 {
-                    Direction direction = entity.FacingDirection.VectorDirection();
                     animation = entity.Game.GameContent.GetFlipbook(_animationSet, entity.AnimationState, Direction.Right);
                     if (animation != null)
                     {

@@ -308,8 +308,7 @@ namespace MustEatBrains
 
 				double ad, bd;
 
-				var av = ac - this._source;
-				ad = av.Length();
+				ad = (ac - this._source).Length();
 
 				bd = (bc - this._source).Length();
 
@@ -361,8 +360,6 @@ namespace MustEatBrains
 
 			if (melee)
 			{
-				var dir = this.FacingDirection;
-
 				// compute melee line seg
 				var seg = new Point((int)(direction.X * weapon.Range), (int)(direction.Y * weapon.Range));
 

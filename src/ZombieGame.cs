@@ -704,10 +704,9 @@ namespace MustEatBrains
 
                 Rules.GameOver();
 
-                TimeSpan gameTime_ = TimeSpan.FromSeconds( ElapsedTime );
                 // The score is stamped with the wall-clock time of the game's end, and its
                 // duration comes from the accumulated in-game seconds.
-                _lastHighScore = _save.AddScoreRecord( GameType, Rules.GetFinalScore( gameTime ), DateTime.Now, gameTime_ );
+                _lastHighScore = _save.AddScoreRecord( GameType, Rules.GetFinalScore( gameTime ), DateTime.Now, TimeSpan.FromSeconds( ElapsedTime ) );
 
             }
         }
@@ -807,7 +806,7 @@ namespace MustEatBrains
 
                     //As you need to continually touch to fire as a Zombie, you shouldn't have to move around a lot.
                     //So drag to shoot.
-                    bool dragToShoot = pWeapon.Melee ? true : outOfAmmo ;
+                    bool dragToShoot = pWeapon.Melee || outOfAmmo;
                     // Firing stays on for automatic weapons, and for an invincible player in
                     // drag-to-shoot mode.
                     firingStatus = pWeapon.Automatic || (Player.Invincible && dragToShoot);
@@ -1384,8 +1383,7 @@ namespace MustEatBrains
 
                 if ( constructor != null )
                 {
-                    var result = constructor.Invoke( new object[] { this, secondArgument } );
-                    return result;
+                    return constructor.Invoke( new object[] { this, secondArgument } );
                 }
             }
 
