@@ -132,9 +132,9 @@ namespace MustEatBrains {
                                      CharacterFlipbook[AnimationId.ToughGirl]);
 
             // A 1x1 white texture that callers can tint and stretch to draw solid rectangles.
-            var tempTex = new Texture2D(Game.GraphicsDevice, 1, 1);
-            tempTex.SetData(new[] { Color.White });
-            Frame[TextureId.Empty] = new Frame(tempTex);
+            var whiteTexture = new Texture2D(Game.GraphicsDevice, 1, 1);
+            whiteTexture.SetData(new[] { Color.White });
+            Frame[TextureId.Empty] = new Frame(whiteTexture);
 
             Frame[TextureId.OverlayGradient] = LoadFrame("UI/OverlayGradient");
             Frame[TextureId.QuarterGradient] = LoadFrame("UI/QuarterGradient");
@@ -265,12 +265,12 @@ namespace MustEatBrains {
         public static Vector4 GetContentMargins(Point originalSize, Point collisionSize, Vector2 orientation) {
             // Ratio of the whole image to the collision box on each axis. Example: a 300x150 image
             // over a 150x150 box gives (2, 1).
-            Vector2 diff = new Vector2((float)originalSize.X / collisionSize.X, (float)originalSize.Y / collisionSize.Y);
+            Vector2 ratio = new Vector2((float)originalSize.X / collisionSize.X, (float)originalSize.Y / collisionSize.Y);
             // Returns left, top, right and bottom extents in units of the collision box, with the
             // box anchored at the given orientation. For (2, 1) and orientation (0.5, 0.5) this is
             // (-1, -0.5, 1, 0.5); with orientation (0.5, 0.9) the image reaches 0.9 box heights up
             // and 0.1 down, so the box sits near the bottom of the image.
-            return new Vector4(diff.X * -orientation.X, diff.Y * -orientation.Y, diff.X * (1 - orientation.X), diff.Y * (1 - orientation.Y));
+            return new Vector4(ratio.X * -orientation.X, ratio.Y * -orientation.Y, ratio.X * (1 - orientation.X), ratio.Y * (1 - orientation.Y));
         }
 
 

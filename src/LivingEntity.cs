@@ -518,9 +518,9 @@ namespace MustEatBrains
 
 			// Moves the attack origin toward the hand for each facing direction; the defaults
 			// apply when the direction is none of the four.
-			var ret = Helpers.VectorDirection(this.FacingDirection);
+			var facing = Helpers.VectorDirection(this.FacingDirection);
 
-			switch (ret)
+			switch (facing)
 			{
 				case Direction.Up:
 					ax = 0.5f;

@@ -228,15 +228,15 @@ namespace MustEatBrains
 			var bottomRight = topLeft + size;
 
 			var wallTopLeft = topLeft + tileSize;
-			// Despite its name, this is the top-left of the bottom-right tile. Its X is the right
-			// column of the house and its Y is the bottom row.
-			var bottomLeft = bottomRight - tileSize;
+			// The top-left of the bottom-right tile: its X is the right column of the house and its
+			// Y is the bottom row.
+			var bottomRightTile = bottomRight - tileSize;
 
 			// corners
 			entities.Add(new EntityDescription(EntityType.Wall, "Wall-TL", topLeft, tileSize, (int)WallPiece.TopLeft, (int)WallType.Window));
-			entities.Add(new EntityDescription(EntityType.Wall, "Wall-TR", new Vector2(bottomLeft.X, topLeft.Y), tileSize, (int)WallPiece.TopRight, (int)WallType.Window));
-			entities.Add(new EntityDescription(EntityType.Wall, "Wall-BL", new Vector2(topLeft.X, bottomLeft.Y), tileSize, (int)WallPiece.BottomLeft, (int)WallType.Window));
-			entities.Add(new EntityDescription(EntityType.Wall, "Wall-BR", bottomLeft, tileSize, (int)WallPiece.BottomRight, (int)WallType.Window));
+			entities.Add(new EntityDescription(EntityType.Wall, "Wall-TR", new Vector2(bottomRightTile.X, topLeft.Y), tileSize, (int)WallPiece.TopRight, (int)WallType.Window));
+			entities.Add(new EntityDescription(EntityType.Wall, "Wall-BL", new Vector2(topLeft.X, bottomRightTile.Y), tileSize, (int)WallPiece.BottomLeft, (int)WallType.Window));
+			entities.Add(new EntityDescription(EntityType.Wall, "Wall-BR", bottomRightTile, tileSize, (int)WallPiece.BottomRight, (int)WallType.Window));
 			// door
 			float doorSize = 0.5f;
 			// The door tile ends at the centre of the house. With the 90 by 100 house and 30 by 40
@@ -244,7 +244,7 @@ namespace MustEatBrains
 			Vector2 doorTopLeft = topLeft + new Vector2(size.X * doorSize - tileSize.X, size.Y * doorSize - tileSize.Y);
 			Vector2 doorBottomRight = doorTopLeft + tileSize;
 			// top and bottom
-			for (float x = wallTopLeft.X; x < bottomLeft.X; x += tileSize.X)
+			for (float x = wallTopLeft.X; x < bottomRightTile.X; x += tileSize.X)
 			{
 				// A tile counts as the door when its left edge falls inside the door range, and
 				// only the wall on the side given by doorPosition becomes a door.
@@ -252,16 +252,16 @@ namespace MustEatBrains
 				var topType = (isDoor && doorPosition == Direction.Up) ? WallType.Door : WallType.Window;
 				var bottomType = (isDoor && doorPosition == Direction.Down) ? WallType.Door : WallType.Window;
 				entities.Add(new EntityDescription(EntityType.Wall, "Wall-T", new Vector2(x, topLeft.Y), tileSize, (int)WallPiece.Top, (int)topType));
-				entities.Add(new EntityDescription(EntityType.Wall, "Wall-B", new Vector2(x, bottomLeft.Y), tileSize, (int)WallPiece.Bottom, (int)bottomType));
+				entities.Add(new EntityDescription(EntityType.Wall, "Wall-B", new Vector2(x, bottomRightTile.Y), tileSize, (int)WallPiece.Bottom, (int)bottomType));
 			}
 			// left and right
-			for (float y = wallTopLeft.Y; y < bottomLeft.Y; y += tileSize.Y)
+			for (float y = wallTopLeft.Y; y < bottomRightTile.Y; y += tileSize.Y)
 			{
 				var isDoor = y >= doorTopLeft.Y && y < doorBottomRight.Y;
 				var leftType = (isDoor && doorPosition == Direction.Left) ? WallType.Door : WallType.Window;
 				var rightType = (isDoor && doorPosition == Direction.Right) ? WallType.Door : WallType.Window;
 				entities.Add(new EntityDescription(EntityType.Wall, "Wall-L", new Vector2(topLeft.X, y), tileSize, (int)WallPiece.Left, (int)leftType));
-				entities.Add(new EntityDescription(EntityType.Wall, "Wall-R", new Vector2(bottomLeft.X, y), tileSize, (int)WallPiece.Right, (int)rightType));
+				entities.Add(new EntityDescription(EntityType.Wall, "Wall-R", new Vector2(bottomRightTile.X, y), tileSize, (int)WallPiece.Right, (int)rightType));
 			}
 			
 			// floor
